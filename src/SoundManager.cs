@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class HTSound:HT.Common.Unity.SingletonBehaviour<HTSound>{
+public class SoundManager:MIROVIA.Common.Unity.SingletonBehaviour<SoundManager>{
 
 	private AudioSource audio;
     public bool isMuted;
@@ -14,7 +14,7 @@ public class HTSound:HT.Common.Unity.SingletonBehaviour<HTSound>{
         isMuted = b;
     }
 
-    public void playSoundBtn()
+    public void PlaySoundButton()
     {
         if (!isMuted)
         {
