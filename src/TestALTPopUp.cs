@@ -23,7 +23,7 @@ public class TestALTPopUp : MonoBehaviour {
 
         if (Input.GetKeyDown(KeyCode.L))
         {
-            ALTPopUpManager.Instance.createPopUp("Hello", "Hello from Ok", onBtnYes);
+            ALTPopUpManager.Instance.createPopUp("Hello", "Hello from Ok", onBtnOk);
         }
 
     }
