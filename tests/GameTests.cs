@@ -109,12 +109,10 @@ public class GameTests
     {
         Assert.EndsWith("Free Coins! | What video for free coins! | [Yes] | [No]", Play("click WatchVideo"));
         Assert.DoesNotContain("Free Coins!", Play("click No"));
-        string screen = Play("click WatchVideo", "click Yes");
-        Assert.DoesNotContain("Free Coins!", screen);
-        Assert.DoesNotContain("[WatchVideo]", screen);
+        Assert.Equal("0\n[GetMore] | [Leaderboard]", Play("click WatchVideo", "click Yes"));
         Assert.InRange(scene.videoReward.TimeUntilReward, TimeSpan.FromHours(5.9), TimeSpan.FromHours(6));
         Assert.EndsWith("Congratulations! | You have received: \n30coins | [Ok]", Play(string.Empty));
-        Assert.StartsWith("30\n", Play("click Ok"));
+        Assert.Equal("30\n[GetMore] | [Leaderboard]", Play("click Ok"));
         Assert.Equal(30, CoinManager.Instance.GetCoins());
     }
 
