@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Firebase.Database;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -113,7 +112,6 @@ public class Scene
         else if (line.Length > 0) Console.WriteLine("Cannot use: " + line);
 
         MonoBehaviour.RunFrame();
-        Thread.Sleep(16); // about 60 frames a second, as Unity runs
         return Screen();
     }
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Firebase;
 using Firebase.Database;
+using Firebase.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using MIROVIA.Common.Unity;
@@ -62,7 +63,7 @@ public class HTLeaderBoard : MonoBehaviour {
             itemMe.gameObject.SetActive(true);
         }
 
-        FirebaseDatabase.DefaultInstance.GetReference(DBName).OrderByChild("score").LimitToLast(10).GetValueAsync().ContinueWith(task => {
+        FirebaseDatabase.DefaultInstance.GetReference(DBName).OrderByChild("score").LimitToLast(10).GetValueAsync().ContinueWithOnMainThread(task => {
             if (task.IsFaulted)
             {
             }

@@ -1,4 +1,4 @@
-// Stand-in for the Firebase realtime database (Firebase, Firebase.Database, Firebase.Unity.Editor):
+// Stand-in for the Firebase realtime database (Firebase, Firebase.Database, Firebase.Extensions, Firebase.Unity.Editor):
 // a small working database kept in memory, with the members that HTLeaderBoard calls.
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,19 @@ namespace Firebase.Unity.Editor
     {
         // The database is kept in memory, so it has no address to set.
         public static void SetEditorDatabaseUrl(this FirebaseApp app, string url) { }
+    }
+}
+
+namespace Firebase.Extensions
+{
+    public static class TaskExtension
+    {
+        // The database's tasks are done when they are returned, on the game's thread: the continuation runs at once.
+        public static Task ContinueWithOnMainThread<T>(this Task<T> task, Action<Task<T>> continuation)
+        {
+            continuation(task);
+            return Task.CompletedTask;
+        }
     }
 }
 
