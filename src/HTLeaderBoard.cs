@@ -202,7 +202,9 @@ public class HTLeaderBoard : MonoBehaviour {
         string PlayerName = HTSecuredPlayerPrefs.GetString(STR_PLAYER_NAME);
         if (playerID.Equals(string.Empty))
         {
+            btnGetNameOk.onClick.RemoveListener(onGetNameOk);
             btnGetNameOk.onClick.AddListener(onGetNameOk);
+            btnGetNameCancel.onClick.RemoveListener(onGetNameCancel);
             btnGetNameCancel.onClick.AddListener(onGetNameCancel);
            
             GetNamePanel.SetActive(true);

@@ -141,7 +141,10 @@ public class GameTests
         PlayerPrefs.SetInt("BEST_SCORE", 250);
         NewScene();
         Assert.Contains("[NameOk] | [NameCancel]", Play("click Leaderboard"));
+        string other = Players().Keys.First();
+        for (int i = 0; i < 2; i++) FirebaseDatabase.DefaultInstance.GetReference("TwistBall/" + other).UpdateChildrenAsync(new Dictionary<string, object> { { "score", 150 + i } });
         Assert.DoesNotContain("[NameOk]", Play("type Name Ann", "click NameOk"));
+        Assert.Equal(13, Players().Count);
         Dictionary<string, object> ann = (Dictionary<string, object>)Players()[HTSecuredPlayerPrefs.GetString("PLAYER_ID")];
         Assert.Equal(new Dictionary<string, object> { { "name", "Ann" }, { "score", 250L } }, ann);
         Assert.Equal("Ann", HTSecuredPlayerPrefs.GetString("PLAYER_NAME"));
