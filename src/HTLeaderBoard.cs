@@ -71,7 +71,7 @@ public class HTLeaderBoard : MonoBehaviour {
             else if (task.IsCompleted)
             {
                 DataSnapshot snapshot = task.Result;
-                var allData = snapshot.Value as Dictionary<string, object>;
+                var allData = snapshot.Value as Dictionary<string, object> ?? new Dictionary<string, object>();
                 var dicSortedByScore = from pair in allData orderby ((Dictionary<string, object>)pair.Value)["score"] descending select pair;
 
                 int j = 0;
@@ -145,7 +145,7 @@ public class HTLeaderBoard : MonoBehaviour {
 
         DataSnapshot snapshot = args.Snapshot;
         
-        var allData = snapshot.Value as Dictionary<string, object>;
+        var allData = snapshot.Value as Dictionary<string, object> ?? new Dictionary<string, object>();
 
         var dicSortedByScore = from pair in allData orderby ((Dictionary<string, object>)pair.Value)["score"] descending select pair;
 
@@ -181,7 +181,7 @@ public class HTLeaderBoard : MonoBehaviour {
 
         DataSnapshot snapshot = args.Snapshot;
 
-        var allData = snapshot.Value as Dictionary<string, object>;
+        var allData = snapshot.Value as Dictionary<string, object> ?? new Dictionary<string, object>();
 
 
         int currentScore = PlayerPrefs.GetInt("BEST_SCORE");

@@ -152,7 +152,8 @@ public class GameTests
 
         PlayerPrefs.DeleteAll();
         NewScene();
-        Play("click Leaderboard", "click NameOk");
+        FirebaseDatabase.DefaultInstance.RootReference.UpdateChildrenAsync(new Dictionary<string, object> { { "TwistBall", null } });
+        Assert.Contains("1 | no name | 0", Play("click Leaderboard", "click NameOk"));
         Assert.Equal("no name", ((Dictionary<string, object>)Players()[HTSecuredPlayerPrefs.GetString("PLAYER_ID")])["name"]);
     }
 
