@@ -122,7 +122,8 @@ public class VideoRewardController : SingletonBehaviour<VideoRewardController>
                         SingletonBehaviour<HTAds>.SharedInstance.ShowRewarAd();
                                       
                     ALTPopUpManager.Instance.removePopUp();
-                    VideoRewardController.SharedInstance.ResetNextRewardTime();
+                    if (!AdmobFailedToLoad)
+                        VideoRewardController.SharedInstance.ResetNextRewardTime();
                     SingletonBehaviour<SoundManager>.SharedInstance.PlaySoundButton();
 
                 },
