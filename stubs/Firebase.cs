@@ -122,11 +122,6 @@ namespace Firebase.Database
                     if (Copy(pair.Value) is object child) copy[pair.Key] = child;
                 return copy.Count > 0 ? copy : null;
             }
-            if (value is double || value is float)
-            {
-                double number = Convert.ToDouble(value);
-                return number == Math.Floor(number) ? (object)(long)number : number;
-            }
             return value == null || value is string || value is bool ? value : Convert.ToInt64(value);
         }
     }
