@@ -100,6 +100,12 @@ public class HTLeaderBoard : MonoBehaviour {
         btnClose.onClick.AddListener(onBtnClose);
     }
 
+    void OnDestroy()
+    {
+        FirebaseDatabase.DefaultInstance.GetReference(DBName).OrderByChild("score").LimitToLast(10).ValueChanged -= HandleValueChanged;
+        FirebaseDatabase.DefaultInstance.GetReference(DBName).ValueChanged -= UpdateUserPosition;
+    }
+
     void onBtnClose()
     {
         SingletonBehaviour<SoundManager>.SharedInstance.PlaySoundButton();

@@ -107,7 +107,7 @@ namespace UnityEngine
         internal void Destroy()
         {
             destroyed = true;
-            foreach (Component c in components) { c.destroyed = true; Component.all.Remove(c); }
+            foreach (Component c in components) { c.destroyed = true; Component.all.Remove(c); (c as MonoBehaviour)?.Send("OnDestroy"); }
             foreach (Transform child in transform.children.ToArray()) child.gameObject.Destroy();
         }
     }
