@@ -5,7 +5,6 @@ using Firebase.Database;
 using Firebase.Extensions;
 using System.Collections.Generic;
 using System.Linq;
-using MIROVIA.Common.Unity;
 
 public class HTLeaderBoard : MonoBehaviour {
     
@@ -108,14 +107,14 @@ public class HTLeaderBoard : MonoBehaviour {
 
     void onBtnClose()
     {
-        SingletonBehaviour<SoundManager>.SharedInstance.PlaySoundButton();
+        SoundManager.SharedInstance.PlaySoundButton();
         gameObject.SetActive(false);
     }
 
     public void onGetNameOk()
     {
         Debug.Log("OK pressed");
-        SingletonBehaviour<SoundManager>.SharedInstance.PlaySoundButton();
+        SoundManager.SharedInstance.PlaySoundButton();
         GetNamePanel.SetActive(false);
         string nameP = inputName.text;
         if (nameP.Equals(string.Empty)) nameP = "no name";
@@ -137,7 +136,7 @@ public class HTLeaderBoard : MonoBehaviour {
 
     public void onGetNameCancel()
     {
-        SingletonBehaviour<SoundManager>.SharedInstance.PlaySoundButton();
+        SoundManager.SharedInstance.PlaySoundButton();
         GetNamePanel.SetActive(false);
     }
 

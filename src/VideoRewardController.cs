@@ -48,9 +48,9 @@ public class VideoRewardController : SingletonBehaviour<VideoRewardController>
 
     void Start()
     {
-        SingletonBehaviour<HTAds>.SharedInstance.DoRewardAdsLoadedAction = OnRewardAdsLoaded;
-        SingletonBehaviour<HTAds>.SharedInstance.DoRewardAdsFailedToLoadAction = OnRewardAdsFailedToLoadAction;
-       SingletonBehaviour<HTAds>.SharedInstance.DoRewardAction = delegate (Reward arg) {             
+        HTAds.SharedInstance.DoRewardAdsLoadedAction = OnRewardAdsLoaded;
+        HTAds.SharedInstance.DoRewardAdsFailedToLoadAction = OnRewardAdsFailedToLoadAction;
+       HTAds.SharedInstance.DoRewardAction = delegate (Reward arg) {             
            ALTPopUpManager.Instance.createPopUp(
                         "Congratulations!",
                      "You have received: \n" + (int)arg.Amount + "coins",
@@ -58,7 +58,7 @@ public class VideoRewardController : SingletonBehaviour<VideoRewardController>
                      {
                             CoinManager.Instance.AddCoins((int)arg.Amount);
                          ALTPopUpManager.Instance.removePopUp();
-                         SingletonBehaviour<MenuManager>.SharedInstance.updateCoinText();
+                         MenuManager.SharedInstance.updateCoinText();
                      });
         };
     }
@@ -95,7 +95,7 @@ public class VideoRewardController : SingletonBehaviour<VideoRewardController>
             {
                 if (!isStartLoadAds)
                 {
-                    SingletonBehaviour<HTAds>.SharedInstance.LoadRewardAd();
+                    HTAds.SharedInstance.LoadRewardAd();
                     AdmobFailedToLoad = false;
                 }
                 isStartLoadAds = true;
@@ -110,7 +110,7 @@ public class VideoRewardController : SingletonBehaviour<VideoRewardController>
 
     public void WatchVideoReward()
     {
-        SingletonBehaviour<SoundManager>.SharedInstance.PlaySoundButton();
+        SoundManager.SharedInstance.PlaySoundButton();
 
         if (VideoRewardController.SharedInstance.CanRewardNow())
         {
@@ -119,17 +119,17 @@ public class VideoRewardController : SingletonBehaviour<VideoRewardController>
                 "What video for free coins!",
                 delegate {                    
                     if (!AdmobFailedToLoad) 
-                        SingletonBehaviour<HTAds>.SharedInstance.ShowRewarAd();
+                        HTAds.SharedInstance.ShowRewarAd();
                                       
                     ALTPopUpManager.Instance.removePopUp();
                     if (!AdmobFailedToLoad)
                         VideoRewardController.SharedInstance.ResetNextRewardTime();
-                    SingletonBehaviour<SoundManager>.SharedInstance.PlaySoundButton();
+                    SoundManager.SharedInstance.PlaySoundButton();
 
                 },
                 delegate {
                     ALTPopUpManager.Instance.removePopUp();
-                    SingletonBehaviour<SoundManager>.SharedInstance.PlaySoundButton();
+                    SoundManager.SharedInstance.PlaySoundButton();
                 }
             );
         }
