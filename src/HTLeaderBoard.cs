@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Firebase;
 using Firebase.Database;
 using Firebase.Extensions;
+using Firebase.Unity.Editor;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -33,7 +34,7 @@ public class HTLeaderBoard : MonoBehaviour {
     public Text OutText;
     void Start()
     {
-        Firebase.Unity.Editor.FirebaseEditorExtensions.SetEditorDatabaseUrl(Firebase.FirebaseApp.DefaultInstance, DBServer);
+        FirebaseApp.DefaultInstance.SetEditorDatabaseUrl(DBServer);
         reference = FirebaseDatabase.DefaultInstance.RootReference;
 
         itemMe.gameObject.SetActive(false);
