@@ -24,7 +24,7 @@ public class ALTPopUpManager : MonoBehaviour {
 
     public void createPopUp(string title, string content, UnityAction yesEvent, UnityAction noEvent, UnityAction cancelEvent)
     {
-        GameObject go = Instantiate(altPopup, Vector3.zero, altPopup.transform.rotation)as GameObject;
+        GameObject go = Instantiate(altPopup, Vector3.zero, altPopup.transform.rotation);
         ALTPopUp pAltPopup = go.GetComponent<ALTPopUp>();
 
         pAltPopup.createYesNoCancel(title, content, yesEvent, noEvent, cancelEvent);
@@ -45,7 +45,7 @@ public class ALTPopUpManager : MonoBehaviour {
 
     public void createPopUp(string title, string content, UnityAction yesEvent, UnityAction noEvent)
     {
-        GameObject go = Instantiate(altPopup, Vector3.zero, altPopup.transform.rotation) as GameObject;
+        GameObject go = Instantiate(altPopup, Vector3.zero, altPopup.transform.rotation);
         ALTPopUp pAltPopup = go.GetComponent<ALTPopUp>();
 
         pAltPopup.createYesNo(title, content, yesEvent, noEvent);
@@ -67,7 +67,7 @@ public class ALTPopUpManager : MonoBehaviour {
 
     public void createPopUp(string title, string content, UnityAction okEvent)
     {
-        GameObject go = Instantiate(altPopup, Vector3.zero, altPopup.transform.rotation) as GameObject;
+        GameObject go = Instantiate(altPopup, Vector3.zero, altPopup.transform.rotation);
         ALTPopUp pAltPopup = go.GetComponent<ALTPopUp>();
 
         pAltPopup.createOK(title, content, okEvent);
