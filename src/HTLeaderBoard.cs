@@ -79,11 +79,9 @@ public class HTLeaderBoard : MonoBehaviour {
                 {
                     Debug.Log(pair.Key);
                     Dictionary<string, System.Object> user = pair.Value as Dictionary<string, System.Object>;
-                    System.Object id = user["name"];
-                    System.Object scr = user["score"];
                                         
                     j++;
-                    leaderItems[j - 1].Set(j, (string)id, (long)scr);
+                    leaderItems[j - 1].Set(j, (string)user["name"], (long)user["score"]);
                     leaderItems[j - 1].gameObject.SetActive(true);
                 }
             }
@@ -160,11 +158,9 @@ public class HTLeaderBoard : MonoBehaviour {
         {
             Debug.Log(pair.Key);
             Dictionary<string, System.Object> user = pair.Value as Dictionary<string, System.Object>;
-            System.Object id = user["name"];
-            System.Object scr = user["score"];
 
             j++;
-            leaderItems[j - 1].Set(j, (string)id, (long)scr);
+            leaderItems[j - 1].Set(j, (string)user["name"], (long)user["score"]);
             leaderItems[j - 1].gameObject.SetActive(true);
             if (pair.Key.Equals(playerID))
             {
@@ -196,9 +192,7 @@ public class HTLeaderBoard : MonoBehaviour {
         {
             Debug.Log(pair.Key);
             Dictionary<string, System.Object> user = pair.Value as Dictionary<string, System.Object>;
-            System.Object scr = user["score"];
-            long myscr = (long)scr;
-            if (myscr >= currentScore)
+            if ((long)user["score"] >= currentScore)
             {
                 j++;
 
