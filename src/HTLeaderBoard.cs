@@ -48,7 +48,6 @@ public class HTLeaderBoard : MonoBehaviour {
         }
         else
         {
-            string pID = HTSecuredPlayerPrefs.GetString(STR_PLAYER_ID);
             string pName = HTSecuredPlayerPrefs.GetString(STR_PLAYER_NAME);
            
             int iscore = PlayerPrefs.GetInt("BEST_SCORE");
@@ -56,7 +55,7 @@ public class HTLeaderBoard : MonoBehaviour {
             User u = new User(pName, iscore);
             Dictionary<string, System.Object> userValues = u.ToDictionary();
             Dictionary<string, System.Object> childUpdates = new Dictionary<string, System.Object>();
-            childUpdates["/" + DBName + "/" + pID] = userValues;
+            childUpdates["/" + DBName + "/" + playerID] = userValues;
             reference.UpdateChildrenAsync(childUpdates);
 
             itemMe.Set(999, pName, iscore);
