@@ -103,7 +103,6 @@ public class VideoRewardController : SingletonBehaviour<VideoRewardController>
             else
             {
                 dailyRewardBtn.gameObject.SetActive(false);
-                TimeSpan timeSpan = VideoRewardController.SharedInstance.TimeUntilReward;
             }
         }
     }
