@@ -149,8 +149,8 @@ public class VideoRewardController : SingletonBehaviour<VideoRewardController>
 
     public void ResetNextRewardTime()
     {
-        DateTime nextRangomTime = DateTime.Now.Add(new TimeSpan(rewardIntervalHours, rewardIntervalMinutes, rewardIntervalSeconds));
-        StoreNextRewardTime(nextRangomTime);
+        DateTime nextRewardTime = DateTime.Now.Add(new TimeSpan(rewardIntervalHours, rewardIntervalMinutes, rewardIntervalSeconds));
+        StoreNextRewardTime(nextRewardTime);
         isStartLoadAds = false;
     }
 
