@@ -53,7 +53,7 @@ public class HTAds : SingletonBehaviour<HTAds> {
         rewardAd.LoadAd(new AdRequest.Builder().Build(), rewardAdUnitId);
     }
 
-    public void ShowRewarAd()
+    public void ShowRewardAd()
     {
         if (rewardAd.IsLoaded())
         {

@@ -118,7 +118,7 @@ public class VideoRewardController : SingletonBehaviour<VideoRewardController>
                 "What video for free coins!",
                 delegate {                    
                     if (!AdmobFailedToLoad) 
-                        HTAds.SharedInstance.ShowRewarAd();
+                        HTAds.SharedInstance.ShowRewardAd();
                                       
                     ALTPopUpManager.Instance.removePopUp();
                     if (!AdmobFailedToLoad)
