@@ -13,7 +13,7 @@ public class TestALTPopUp : MonoBehaviour {
 
         if (Input.GetKeyDown(KeyCode.J))
         {
-            ALTPopUpManager.Instance.createPopUp("Hello", "Hello from yes no cancel", onBtnYes, onBtnNo, onBtnsCancel);
+            ALTPopUpManager.Instance.createPopUp("Hello", "Hello from yes no cancel", onBtnYes, onBtnNo, onBtnCancel);
         }
 
         if (Input.GetKeyDown(KeyCode.K))
@@ -40,7 +40,7 @@ public class TestALTPopUp : MonoBehaviour {
         ALTPopUpManager.Instance.removePopUp();
     }
 
-    private void onBtnsCancel()
+    private void onBtnCancel()
     {
         print("Btn cancel!");
         ALTPopUpManager.Instance.removePopUp();
